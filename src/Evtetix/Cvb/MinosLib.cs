@@ -1,8 +1,8 @@
 using System;
 using System.Text;
 using System.Runtime.InteropServices;
-using Cvb.Minos;
-using Cvb.Image;
+using static Cvb.Minos;
+using static Cvb.Image;
 using System.Security;
 
 namespace Evtetix.Cvb
