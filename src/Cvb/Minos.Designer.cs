@@ -2158,7 +2158,7 @@ namespace Cvb {
 			}
 
 			public static SharedImg CreateSharedImageFromInstance(MTSINSTANCE mtsInstance) {
-				return new SharedImg(MinosLib.CreateImageFromInstance(mtsInstance));
+				return new SharedImg(MinosLib.CreateImageFromInstance(mtsInstance), false);
 			}
 
 
@@ -2376,7 +2376,7 @@ namespace Cvb {
 				IntPtr ptr = IntPtr.Zero;
 				Boolean result = MinosLib.CLFTransform(inputCLF, matrix, out ptr);
 				if(result)
-					outputCLF = new SharedMinosClf(ptr);
+					outputCLF = new SharedMinosClf(ptr, false);
 				else
 					outputCLF = null;
 				return result;

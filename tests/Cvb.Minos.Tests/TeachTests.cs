@@ -48,8 +48,11 @@ namespace MinosTests
             {
                 Minos.MTSINSTANCE instance = Minos.MTSModelInstance(one, i);
                 Assert.Equal(4 + Glyphs.Height / 2, Minos.InstanceY(instance));
-                using (SharedImg glyph = Minos.Teach.CreateSharedImageFromInstance(instance))
-                    Assert.Equal(Glyphs.Pixels(Glyphs.Width, Glyphs.Height, 0, 0, "1"), StubImage.Pixels(glyph));
+                SharedImg glyph = Minos.Teach.CreateSharedImageFromInstance(instance);
+                Image.IMG handle = glyph;
+                Assert.Equal(Glyphs.Pixels(Glyphs.Width, Glyphs.Height, 0, 0, "1"), StubImage.Pixels(glyph));
+                glyph.Dispose();
+                Assert.Equal(0, StubImage.Width(handle));
             }
 
             Assert.True(Minos.Teach.TransformMTSImage(a, Turn180));
