@@ -63,7 +63,7 @@ static int sobel(Img *s, int p, int x, int y, const TFilterDef *k, int n)
 /* Coefficient c[(row + 2) * 5 + column + 2] weighs the pixel at (x + column, y + row). */
 static int user(Img *s, int p, int x, int y, const TFilterDef *k, int n)
 {
-    int i, j, lo = n == 2 ? 0 : -(n / 2), hi = n / 2 - (n == 2), sum = 0, w = 0;
+    int i, j, lo = n == 2 ? 0 : -(n / 2), hi = n == 2 ? 1 : n / 2, sum = 0, w = 0;
     for (j = lo; j <= hi; j++)
         for (i = lo; i <= hi; i++) {
             sum += k->c[(j + 2) * 5 + i + 2] * at(s, p, x + i, y + j);
