@@ -131,7 +131,11 @@ namespace MinosTests
                     Assert.Equal(Minos.GetCLFSize(clf), Minos.GetCLFSize(other));
                 }
                 loaded.Dispose();
+                Assert.True(Minos.ShareClf(copy));
+                Minos.CLF again = copy;
+                Assert.True(Minos.ReleaseClf(ref again) && Minos.IsCLF(copy));
                 Minos.ReleaseClf(ref copy);
+                Assert.False(Minos.IsCLF(again));
             }
             Assert.False(Minos.IsCLF(mts.ToIntPtr()) || Minos.IsOldCLF(mts.ToIntPtr()));
 

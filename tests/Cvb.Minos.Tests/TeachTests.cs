@@ -43,6 +43,16 @@ namespace MinosTests
             Assert.Equal(1, Minos.NumMTSImages(mts));
             Assert.Equal(4, Minos.NumMTSInstances(mts));
 
+            byte[] planes = new byte[56 * 22 * 2];
+            Glyphs.Pixels(56, 22, 4, 4, "71").CopyTo(planes, 56 * 22);
+            Image.IMG twoPlanes = StubImage.Create(56, 22, planes, 2);
+            Minos.MTSIMAGE secondPlane = Minos.Teach.NewMTSImageIndex(mts, twoPlanes, 1);
+            x = 5; y = 5;
+            Assert.True(Minos.Teach.NewMTSInstance(secondPlane, "7", false, ref x, ref y, out _));
+            Assert.Equal((4.0, 4.0), (x, y));
+            Assert.False(Minos.IsMTSImage(Minos.Teach.NewMTSImageIndex(mts, twoPlanes, 2)));
+            StubImage.Release(twoPlanes);
+
             Assert.True(Minos.Teach.TranslateModelOrigin(one));
             for (int i = 0; i < Minos.NumMTSModelInstances(one); i++)
             {
