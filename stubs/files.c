@@ -264,22 +264,16 @@ int MemoryToMTS(void *mem, intptr_t cap, void **out) { return fromMemory(mem, ca
 int LoadCLFFileW(const uint16_t *name, void **out) { return load(name, out, KCLF); }
 int LoadMTSFileW(const uint16_t *name, void **out) { return load(name, out, KMTS); }
 
-Clf *copyClf(Clf *c)
+/* A copy of a CLF or an MTS, through the format. */
+static void *copy(void *p, int kind)
 {
     Buf b;
-    Clf *o;
-    save(c, &b);
-    o = readClf(&b);
+    void *o;
+    save(p, &b);
+    o = readAs(&b, kind);
     free(b.p);
     return o;
 }
 
-Mts *copyMts(Mts *m)
-{
-    Buf b;
-    Mts *o;
-    save(m, &b);
-    o = readMts(&b);
-    free(b.p);
-    return o;
-}
+Clf *copyClf(Clf *c) { return copy(c, KCLF); }
+Mts *copyMts(Mts *m) { return copy(m, KMTS); }

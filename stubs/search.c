@@ -131,9 +131,9 @@ static int optimum(Clf *c, Img *im, int p, int step, TArea a, Hit *h)
     double q;
     memset(h, 0, sizeof *h);
     h->q = -1;
-    box(a, &x0, &y0, &x1, &y1);
-    for (y = y0 > 0 ? y0 : 0; y < y1 && y < im->h; y++)
-        for (x = x0 > 0 ? x0 : 0; x < x1 && x < im->w; x++)
+    origins(a, im, 0, 0, 1, 1, &x0, &y0, &x1, &y1);
+    for (y = y0; y < y1; y++)
+        for (x = x0; x < x1; x++)
             if ((i = bestAt(c, im, p, x, y, step, &q)) >= 0 && q > h->q) { b = i; setHit(c, i, q, x, y, h); }
     return b;
 }
@@ -143,9 +143,9 @@ static int first(Clf *c, Img *im, int p, int step, TArea a, Hit *h)
 {
     int x0, y0, x1, y1, x, y, i, w, hh;
     double q;
-    box(a, &x0, &y0, &x1, &y1);
-    for (y = y0 > 0 ? y0 : 0; y < y1 && y < im->h; y++)
-        for (x = x0 > 0 ? x0 : 0; x < x1 && x < im->w; x++)
+    origins(a, im, 0, 0, 1, 1, &x0, &y0, &x1, &y1);
+    for (y = y0; y < y1; y++)
+        for (x = x0; x < x1; x++)
             if ((i = bestAt(c, im, p, x, y, step, &q)) >= 0 && q >= c->thr) {
                 TArea n;
                 w = c->m[i].w / 2; hh = c->m[i].h / 2;
@@ -215,9 +215,9 @@ int SearchAll(void *clf, void *image, int p, int density, TArea a, int radius, i
     Clf *c = searchArgs(clf, image, p, density, &im, &step);
     *out = NULL;
     if (!c) return 0;
-    box(a, &x0, &y0, &x1, &y1);
-    for (y = y0 > 0 ? y0 : 0; y < y1 && y < im->h; y++)
-        for (x = x0 > 0 ? x0 : 0; x < x1 && x < im->w; x++)
+    origins(a, im, 0, 0, 1, 1, &x0, &y0, &x1, &y1);
+    for (y = y0; y < y1; y++)
+        for (x = x0; x < x1; x++)
             if ((i = bestAt(c, im, p, x, y, step, &q)) >= 0 && q >= c->thr) { setHit(c, i, q, x, y, &v); h = push(h, &n, v); }
     n = pick(h, n, radius, max);
     r = newRes();
