@@ -2200,7 +2200,7 @@ namespace Cvb {
 			public static bool MTSModelCheck(MTSMODEL mtsModel, double threshold, Int32 density, TFCheckProgress progress, IntPtr pPrivate, out SharedMinosResults results) {
 				IntPtr ptr = IntPtr.Zero;
 				Boolean result = MinosLib.MTSModelCheck(mtsModel, threshold, density, progress, pPrivate, out ptr);
-				results = new SharedMinosResults(ptr, false);
+				results = result ? new SharedMinosResults(ptr, false) : null;
 				return result;
 			}
 
