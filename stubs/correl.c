@@ -194,7 +194,6 @@ int CLFTransform(void *p, TMatrix m, void **out)
 int MTSTransform(void *p, TMatrix m, void **out)
 {
     Mts *s = AS(p, KMTS), *o;
-    double x;
     int i;
     *out = NULL;
     if (!s || m.A11 * m.A22 - m.A12 * m.A21 == 0) return 0;
@@ -203,9 +202,7 @@ int MTSTransform(void *p, TMatrix m, void **out)
     for (i = 0; i < o->models.n; i++) {
         Model *md = o->models.v[i];
         md->win = mapArea(md->win, m);
-        x = md->ax;
-        md->ax = m.A11 * x + m.A12 * md->ay;
-        md->ay = m.A21 * x + m.A22 * md->ay;
+        mapPoint(m, &md->ax, &md->ay);
     }
     *out = o;
     return 1;

@@ -86,7 +86,7 @@ void box(TArea a, int *l, int *t, int *r, int *b)
     *l = (int)floor(x0); *t = (int)floor(y0); *r = (int)ceil(x1); *b = (int)ceil(y1);
 }
 
-static void mapPoint(TMatrix m, double *x, double *y)
+void mapPoint(TMatrix m, double *x, double *y)
 {
     double u = *x, v = *y;
     *x = m.A11 * u + m.A12 * v;

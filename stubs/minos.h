@@ -45,6 +45,7 @@ void ladd(List *l, void *p);
 int lidx(List *l, void *p);
 void *lget(List *l, int i);
 void box(TArea a, int *l, int *t, int *r, int *b);
+void mapPoint(TMatrix m, double *x, double *y);
 TArea mapArea(TArea a, TMatrix m);
 Mts *newMts(double rad, double thr);
 void freeMts(Mts *m);
