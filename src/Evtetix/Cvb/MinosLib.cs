@@ -228,7 +228,7 @@ internal static class MinosLib
         public static extern bool CLFSetGlobalAdvance(IntPtr inputCLF, int dX, int dY, out IntPtr outputCLF);
 
         [DllImport(MINOSLIB, EntryPoint = "CLFTransform")]
-        public static extern bool CLFTransform(IntPtr inputCLF, TMatrix marix, out IntPtr outputCLF);
+        public static extern bool CLFTransform(IntPtr inputCLF, TMatrix matrix, out IntPtr outputCLF);
 
         [DllImport(MINOSLIB, EntryPoint = "MTSTransform")]
         public static extern bool MTSTransform(IntPtr inputMTS, TMatrix matrix, out IntPtr outputMTS);
@@ -324,11 +324,8 @@ internal static class MinosLib
 
         [DllImport(MINOSLIB, EntryPoint = "GetCLFExtent")]
         public static extern bool GetCLFExtent(IntPtr clf, out int l, out int t, out int r, out int b);
-        /// <summary>
-        /// The blank line below does not detach this attribute; it still applies to SetCLFTrigger.
-        /// </summary>
-        [DllImport(MINOSLIB, EntryPoint = "SetCLFTrigger")]
 
+        [DllImport(MINOSLIB, EntryPoint = "SetCLFTrigger")]
         public static extern bool SetCLFTrigger(IntPtr clf, int ATrigger);
 
         [DllImport(MINOSLIB, EntryPoint = "GetCLFTrigger")]
