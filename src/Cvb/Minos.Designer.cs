@@ -229,9 +229,9 @@ namespace Cvb {
       public Int32 offset;
     }
 
-    private static unsafe string MarshalStringRef_(IntPtr psbString) {
-      if(psbString != IntPtr.Zero)
-        return new String((char*)psbString.ToPointer());
+    private static unsafe string MarshalStringRef_(IntPtr pString) {
+      if(pString != IntPtr.Zero)
+        return new String((char*)pString.ToPointer());
       return String.Empty;
     }
 		#region Static inline helper methods
@@ -337,9 +337,9 @@ namespace Cvb {
 
     public static bool SearchResult(RESULTS results, Int32 index, out double quality, out double xPos, out double yPos, out double dX, out double dY, 
       out string name, out Int32 AID) {
-      IntPtr sbStr;
-      Boolean result = MinosLib.SearchResult(results, index, out quality, out xPos, out yPos, out dX, out dY, out sbStr, out AID);
-      name = MarshalStringRef_(sbStr);
+      IntPtr pName;
+      Boolean result = MinosLib.SearchResult(results, index, out quality, out xPos, out yPos, out dX, out dY, out pName, out AID);
+      name = MarshalStringRef_(pName);
       return result;
     }
 
@@ -643,9 +643,9 @@ namespace Cvb {
     }
 
     public static bool GetCLFModelData(CLF clf, Int32 index, out string name, out Int32 advanceX, out Int32 advanceY) {
-      IntPtr sbStr;
-      Boolean result = MinosLib.GetCLFModelData(clf, index, out sbStr, out advanceX, out advanceY);
-      name = MarshalStringRef_(sbStr);
+      IntPtr pName;
+      Boolean result = MinosLib.GetCLFModelData(clf, index, out pName, out advanceX, out advanceY);
+      name = MarshalStringRef_(pName);
       return result;
     }
 
@@ -1496,9 +1496,9 @@ namespace Cvb {
 			/// True if the pattern was found otherwise false.
 			/// </returns>
 			public static bool SearchOptimum(CLF clf, Image.IMG image, Int32 index, Int32 density, Image.TArea area, out Double quality, out Double xPos, out Double yPos, out Double dX, out Double dY, out String name) {
-				IntPtr sbStr;
-				Boolean result = MinosLib.SearchOptimum(clf, image, index, density, area, out quality, out xPos, out yPos, out dX, out dY, out sbStr);
-				name = MarshalStringRef_(sbStr);
+				IntPtr pName;
+				Boolean result = MinosLib.SearchOptimum(clf, image, index, density, area, out quality, out xPos, out yPos, out dX, out dY, out pName);
+				name = MarshalStringRef_(pName);
 				return result;
 			}
 
@@ -1542,9 +1542,9 @@ namespace Cvb {
 			/// True if the pattern was found otherwise false.
 			/// </returns>		
 			public static bool SubpixelOptimum(CLF clf, Image.IMG image, Int32 index, Int32 density, Image.TArea area, out Double quality, out Double xPos, out Double yPos, out Double dX, out Double dY, out String name) {
-				IntPtr sbStr;
-				Boolean result = MinosLib.SubpixelOptimum(clf, image, index, density, area, out quality, out xPos, out yPos, out dX, out dY, out sbStr);
-				name = MarshalStringRef_(sbStr);
+				IntPtr pName;
+				Boolean result = MinosLib.SubpixelOptimum(clf, image, index, density, area, out quality, out xPos, out yPos, out dX, out dY, out pName);
+				name = MarshalStringRef_(pName);
 				return result;
 			}
 
@@ -1588,9 +1588,9 @@ namespace Cvb {
 			/// True if the pattern was found otherwise false.
 			/// </returns>		
 			public static bool SearchFirst(CLF clf, Image.IMG image, Int32 index, Int32 density, Image.TArea area, out Double quality, out Double xPos, out Double yPos, out Double dX, out Double dY, out String name) {
-				IntPtr sbStr;
-				Boolean result = MinosLib.SearchFirst(clf, image, index, density, area, out quality, out xPos, out yPos, out dX, out dY, out sbStr);
-				name = MarshalStringRef_(sbStr);
+				IntPtr pName;
+				Boolean result = MinosLib.SearchFirst(clf, image, index, density, area, out quality, out xPos, out yPos, out dX, out dY, out pName);
+				name = MarshalStringRef_(pName);
 				return result;
 			}
 
