@@ -75,7 +75,7 @@ namespace Cvb {
       public TPL(long handle) : base(handle) { }
       public TPL(IntPtr handle) : base(handle) { }
       public TPL(TPL handle) : base(handle.ToIntPtr()) { }
-      public TPL(Image.IMG handle) : base(((Image.OBJ)handle).ToIntPtr()) { }
+      public TPL(Image.IMG handle) : base(handle.ToIntPtr()) { }
 
       public static implicit operator TPL(int handle) { return new TPL(handle); }
       public static implicit operator TPL(long handle) { return new TPL(handle); }

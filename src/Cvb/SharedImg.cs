@@ -51,7 +51,7 @@ namespace Cvb
         /// <returns>The IMG handle of the object</returns>
         static public implicit operator Image.IMG(SharedImg obj)
         {
-            return (Image.IMG)((obj == null) ? IntPtr.Zero : obj.Handle);
+            return (obj == null) ? IntPtr.Zero : obj.Handle;
         }
 
     }//class

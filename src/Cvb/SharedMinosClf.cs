@@ -77,7 +77,7 @@ namespace Cvb
         static public implicit operator Minos.CLF(SharedMinosClf obj)
         {
             // Null maps to a zero CLF handle rather than a NullReferenceException.
-            return (Minos.CLF)((obj == null) ? IntPtr.Zero : obj.Handle);
+            return (obj == null) ? IntPtr.Zero : obj.Handle;
         }
 
     }//class

@@ -75,7 +75,7 @@ namespace Cvb
         static public implicit operator Minos.RESULTS(SharedMinosResults obj)
         {
             // Passing a null wrapper yields a zero RESULTS handle, not an exception.
-            return (Minos.RESULTS)((obj == null) ? IntPtr.Zero : obj.Handle);
+            return (obj == null) ? IntPtr.Zero : obj.Handle;
         }
 
     }//class

@@ -78,7 +78,7 @@ namespace Cvb
         static public implicit operator Minos.MTS(SharedMts obj)
         {
             // A null wrapper converts to a zero handle instead of throwing.
-            return (Minos.MTS)((obj == null) ? IntPtr.Zero : obj.Handle);
+            return (obj == null) ? IntPtr.Zero : obj.Handle;
         }
 
     }//class
