@@ -2467,10 +2467,7 @@ namespace Cvb {
           public static bool MTSVerifyToken(MTS mts, Image.IMG image, Int32 index, Image.TArea area, Image.TArea translatedArea, double corThresh, out String token, out double minCor, out Int32 count) {
 				StringBuilder sb = new StringBuilder(2048);
 				Boolean result = MinosLib.MTSVerifyToken(mts, image, index, area, translatedArea, corThresh, sb, out minCor, out count);
-				if(sb != null)
-					token = sb.ToString();
-				else
-					token = "";
+				token = sb.ToString();
 				return result;
 			}
 		}
