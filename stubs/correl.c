@@ -173,10 +173,12 @@ int CLFTransform(void *p, TMatrix m, void **out)
     o = copyClf(c);
     for (i = 0; i < o->n; i++) {
         CModel *s = &c->m[i], *d = &o->m[i];
+        double ax = s->ax, ay = s->ay;
         d->win = mapArea(s->win, m);
         box(d->win, &d->l, &d->t, &r, &b);
         d->w = r - d->l; d->h = b - d->t;
-        d->ax = RND(m.A11 * s->ax + m.A12 * s->ay); d->ay = RND(m.A21 * s->ax + m.A22 * s->ay);
+        mapPoint(m, &ax, &ay);
+        d->ax = RND(ax); d->ay = RND(ay);
         free(d->tpl);
         d->tpl = calloc((size_t)d->w * d->h, sizeof *d->tpl);
         for (y = 0; y < d->h; y++)

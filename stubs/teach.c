@@ -39,8 +39,8 @@ int TransformMTSImage(void *p, TMatrix m)
         Inst *in = mi->mts->insts.v[i];
         if (in->img != mi) continue;
         dx = in->x - cx; dy = in->y - cy;
-        in->x = cx + m.A11 * dx + m.A12 * dy;
-        in->y = cy + m.A21 * dx + m.A22 * dy;
+        mapPoint(m, &dx, &dy);
+        in->x = cx + dx; in->y = cy + dy;
     }
     ReleaseObject((void **)&mi->img);
     mi->img = d;
